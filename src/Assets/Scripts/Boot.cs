@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Boot : MonoBehaviour {
+	public void LoadGame () {
+		Application.LoadLevel ("Game");
+	}
+}

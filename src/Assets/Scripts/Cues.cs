@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Cues : MonoBehaviour {
+	public void Done () {
+		gameObject.SetActive (false);
+	}
+}

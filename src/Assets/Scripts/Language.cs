@@ -1,0 +1,22 @@
+using UnityEngine;
+using System;
+
+public static class Language {
+	static string[] LocalText;
+	static Language () {
+		string lg = "EN";
+		switch (Application.systemLanguage) {
+		case SystemLanguage.Spanish :
+			lg = "ES"; break;
+		}
+		TextAsset txt = Resources.Load("Text/"+lg) as TextAsset;
+		string[] separators = { "\n\r", "\r\n" };
+		LocalText = txt.text.Split (separators,StringSplitOptions.RemoveEmptyEntries);
+	}
+	public static string Text (int id) {
+		string odr = LocalText [id - 1];
+		if (odr == "-")
+			return string.Empty;
+		return odr.Replace ("\\n", "\n");
+	}
+}
