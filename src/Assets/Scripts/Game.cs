@@ -1040,15 +1040,15 @@ public void Store() {
         this.StoreItem = UIStore.GetComponentsInChildren<StoreFile>();
         this.StoreItem[0].Clear(this.StoreTacos);
         this.StoreItem[1].Clear(this.StoreLives);
-        this.StoreItem[2].Clear(this.StoreShields);
-        this.StoreItem[3].Clear(this.StoreEnchiladas);
-        this.StoreItem[4].Clear(this.Store10Coins);
+        this.StoreItem[2].Clear(this.Store10Coins);
+        this.StoreItem[3].Clear(this.StoreShields);
+        this.StoreItem[4].Clear(this.StoreEnchiladas);
     } else {
         this.StoreItem[0].Set(this.StoreTacos);
         this.StoreItem[1].Set(this.StoreLives);
-        this.StoreItem[2].Set(this.StoreShields);
-        this.StoreItem[3].Set(this.StoreEnchiladas);
-        this.StoreItem[4].Set(this.Store10Coins);
+        this.StoreItem[2].Set(this.Store10Coins);
+        this.StoreItem[3].Set(this.StoreShields);
+        this.StoreItem[4].Set(this.StoreEnchiladas);
     }
 }
 
