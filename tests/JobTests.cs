@@ -288,6 +288,7 @@ public class JobTests {
 		Assert.Contains ("Description: You caught the Chacal for good. You completed the game!", Program.Show ());
 		Assert.Contains ("End <end> | [GameEnd]", Play.Do ("click LevelCompletedEnd"));
 		Assert.Contains ("GameOver {GameOverPopIn}", Play.Do ("click GameEnd"));
+		Assert.Equal ("starFull", Play.Game.StarsLevel8 [0].sprite.name);
 	}
 
 	[Fact]

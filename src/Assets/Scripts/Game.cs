@@ -1915,6 +1915,7 @@ private void SetLevelStars() {
     this.SetStars(this.StarsLevel5, this.LevelStars[4]);
     this.SetStars(this.StarsLevel6, this.LevelStars[5]);
     this.SetStars(this.StarsLevel7, this.LevelStars[6]);
+    this.SetStars(this.StarsLevel8, this.LevelStars[7]);
 }
 
 private IEnumerator DayNightEffect() {
