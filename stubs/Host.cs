@@ -77,10 +77,7 @@ namespace UnityEngine {
 				Load (s);
 			}
 			frame++;
-			List<Component> live = new List<Component> ();
-			foreach (GameObject g in objects)
-				if (g.activeInHierarchy)
-					live.AddRange (g.components);
+			List<Component> live = Live ();
 			foreach (Component c in live) {
 				MonoBehaviour m = c as MonoBehaviour;
 				if (m != null && !m.started && m.awoken && m.enabled && m.gameObject.activeInHierarchy) {
@@ -101,6 +98,14 @@ namespace UnityEngine {
 			time += Time.deltaTime;
 			realTime += FrameTime;
 			pressed.Clear ();
+		}
+		// the components of the objects active now
+		internal static List<Component> Live () {
+			List<Component> live = new List<Component> ();
+			foreach (GameObject g in objects)
+				if (g.activeInHierarchy)
+					live.AddRange (g.components);
+			return live;
 		}
 		static void Each (List<Component> live, string message) {
 			foreach (Component c in live) {

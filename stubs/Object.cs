@@ -12,9 +12,6 @@ namespace UnityEngine {
 		public static T Instantiate<T> (T original) where T : Object {
 			return (T)(Object)Host.Clone ((GameObject)(Object)original);
 		}
-		public override string ToString () {
-			return name;
-		}
 	}
 
 	public sealed class GameObject : Object {

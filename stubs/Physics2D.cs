@@ -65,13 +65,6 @@ namespace UnityEngine {
 			}
 			return l;
 		}
-		static List<Component> Live () {
-			List<Component> l = new List<Component> ();
-			foreach (GameObject g in Host.objects)
-				if (g.activeInHierarchy)
-					l.AddRange (g.components);
-			return l;
-		}
 		static bool Overlap (Collider2D a, Collider2D b) {
 			Vector2 a0, a1, b0, b1;
 			a.Box (out a0, out a1);
@@ -157,7 +150,7 @@ namespace UnityEngine {
 
 		public static Collider2D[] OverlapCircleAll (Vector2 point, float radius) {
 			List<Collider2D> l = new List<Collider2D> ();
-			foreach (Collider2D c in Colliders (Live ())) {
+			foreach (Collider2D c in Colliders (Host.Live ())) {
 				Vector2 min, max;
 				c.Box (out min, out max);
 				float dx = point.x - Math.Max (min.x, Math.Min (point.x, max.x));
@@ -172,7 +165,7 @@ namespace UnityEngine {
 		public static RaycastHit2D[] RaycastAll (Vector2 origin, Vector2 direction, float distance) {
 			Vector3 d = ((Vector3)direction).normalized;
 			List<RaycastHit2D> l = new List<RaycastHit2D> ();
-			foreach (Collider2D c in Colliders (Live ())) {
+			foreach (Collider2D c in Colliders (Host.Live ())) {
 				Vector2 min, max;
 				c.Box (out min, out max);
 				float near = 0, far = distance;
