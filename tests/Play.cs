@@ -12,11 +12,11 @@ public static class Play {
 	public static Game Game { get { return Scenes.Game; } }
 
 	// a start of the game, past the Boot scene's button
-	public static string Start (bool fresh = true, int seed = 1) {
+	public static string Start (bool fresh = true) {
 		PlayerPrefs.path = Prefs;
 		if (fresh)
 			File.Delete (Prefs);
-		UnityEngine.Random.InitState (seed);
+		UnityEngine.Random.InitState (1);
 		Scenes.Start ();
 		Host.Step ();
 		return Do ("click LoadGame");
@@ -31,13 +31,13 @@ public static class Play {
 		return screen;
 	}
 	// the first level from a first start, as a new user gets to it, up to the run
-	public static string FirstLevel (int seed = 1) {
-		Start (true, seed);
+	public static string FirstLevel () {
+		Start ();
 		return Do ("click Unbox", "click Splash", "click Menu", "click Play", "wait 2.5", "click HowToPlayOk", "click HowToPlayOk", "wait 6");
 	}
 	// level n (1-8) from its level button's method, after unboxing, up to the run
-	public static string Level (int n, int seed = 1) {
-		Start (true, seed);
+	public static string Level (int n) {
+		Start ();
 		Do ("click Unbox", "click Splash", "click Menu");
 		Game.SelectLevel (n - 1);
 		return Do ("wait 6");
@@ -55,12 +55,12 @@ public static class Play {
 		return done ();
 	}
 	// a first level played with no key until the game over screen has its buttons
-	public static string GameOver (int seed = 1) {
-		FirstLevel (seed);
+	public static string GameOver () {
+		FirstLevel ();
 		Assert.True (Until (() => Shown (Game.UIMenuBtn), 120));
 		return Program.Show ();
 	}
-	// the first level played to its end, with three stars for the seed given
+	// the first level played to its end by the player
 	public static string FirstLevelCompleted () {
 		FirstLevel ();
 		Assert.True (Until (() => Shown (Game.UILevelCompleted), 120, true));
