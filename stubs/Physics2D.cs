@@ -81,7 +81,10 @@ namespace UnityEngine {
 				if (body == null || body.isKinematic || !c.gameObject.activeInHierarchy)
 					continue;
 				body.velocity = new Vector2 (body.velocity.x + gravity.x * body.gravityScale * dt, body.velocity.y + gravity.y * body.gravityScale * dt);
-				List<Collider2D> own = all.FindAll (k => !k.isTrigger && k.attachedRigidbody == body);
+				List<Collider2D> own = new List<Collider2D> ();
+				for (int j = 0; j < all.Count; j++)
+					if (owner [j] == body && !all [j].isTrigger)
+						own.Add (all [j]);
 				float[] before = new float[own.Count];
 				for (int i = 0; i < own.Count; i++) {
 					Vector2 min, max;
