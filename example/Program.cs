@@ -21,7 +21,7 @@ public static class Program {
 		string line;
 		while (!Host.Quitted && (line = Console.ReadLine ()) != null) {
 			line = line.Trim ();
-			if (line == "" || line.StartsWith ("#"))
+			if (line == "")
 				continue;
 			Console.WriteLine ("> " + line);
 			if (line == "quit")
@@ -38,7 +38,12 @@ public static class Program {
 			Button b = FindButton (arg);
 			if (b == null)
 				return "no button " + arg + " on the screen\n";
-			b.onClick.Invoke ();
+			// as Unity's event system does, an exception from the button's method is logged
+			try {
+				b.onClick.Invoke ();
+			} catch (Exception e) {
+				Host.Fail (e.ToString ());
+			}
 			Host.Step ();
 			break;
 		case "key":
@@ -163,7 +168,7 @@ public static class Program {
 		List<string> actors = new List<string> ();
 		foreach (GameObject g in Host.Objects) {
 			Actor a = g.GetComponent<Actor> ();
-			if (a != null && g.activeInHierarchy && g.tag != "Respawn" && a.transform.position.x < 7)
+			if (a != null && g.activeInHierarchy && g.tag != "Respawn" && a.LeftBorder () < 7)
 				actors.Add (g.name + At (a.transform.position));
 		}
 		Runner r = Scenes.Player;

@@ -139,9 +139,11 @@ public static class Scenes {
 		g.UIHowToPlay.AddComponent<HowToPlay> ();
 		Animate (g.UIHowToPlay, "HowToPlaySlide", "HowToPlaySlide:ManualControl:2");
 		g.UIHTPSlide2 = Panel ("Slide2", g.UIHowToPlay.transform, "slide2", true);
+		g.UIHowToPlay.GetComponent<Animator> ().AddShow ("HowToPlaySlide", g.UIHTPSlide2);
 		g.UIHTPSlide3Tap = Panel ("Slide3Tap", g.UIHowToPlay.transform, "slide3tap");
 		g.UIHTPSlide3Swp = Panel ("Slide3Swipe", g.UIHowToPlay.transform, "slide3swipe");
 		g.UIHTPSlide3Kbd = Panel ("Slide3Keyboard", g.UIHowToPlay.transform, "slide3keyboard");
+		g.UIOkBtn = Btn ("HowToPlayOk", g.UIHowToPlay.transform, g.HowToPlayOk);
 		g.UICredits = Panel ("CreditsRoll", ui, "credits");
 		g.UIFacebook = Panel ("FacebookPanel", ui, "facebook");
 		g.UIFBMessage = Label ("Message", g.UIFacebook.transform);
@@ -245,7 +247,6 @@ public static class Scenes {
 		g.UIIntroBtn = Btn ("Intro", ui, g.Intro);
 		g.UIPlayBtn = Btn ("Play", ui, g.Play);
 		g.UIRewindBtn = Btn ("Rewind", ui, g.Rewind);
-		g.UIOkBtn = Btn ("HowToPlayOk", ui, g.HowToPlayOk);
 		foreach (GameObject b in new GameObject[] { g.UIMenuBtn, g.UIHomeBtn, g.UIPlayBtn, g.UIRewindBtn, g.UIOkBtn })
 			b.SetActive (false);
 		g.TouchMe = Picture ("TouchMe", ui, "finger").gameObject;
@@ -300,11 +301,12 @@ public static class Scenes {
 		metro.pStepMetro = Part ("Step");
 		metro.pStairTriggerDn = StairTrigger ("StairDown");
 		metro.pStairTriggerUp = StairTrigger ("StairUp");
+		// a dock ten wide, in two chunks so that the street after the last canal comes within a jump
 		GameObject[] canal = Chunks ("Canal", 5, 5);
 		canal [0].name = "Dock";
-		canal [0].GetComponent<BackgroundPrefab> ().Width = 10;
-		Grounds (canal [0]);
-		for (int i = 1; i < 5; i++) {
+		canal [1].name = "Pier";
+		Grounds (canal [0], canal [1]);
+		for (int i = 2; i < 5; i++) {
 			canal [i].AddComponent<Water> ();
 			Box (canal [i], 5, 1, 0, GroundTop - 0.3f - 0.5f, true);
 		}
@@ -350,7 +352,7 @@ public static class Scenes {
 		Animate (convoy.gameObject, null, "Crash:EndCrash:0.5");
 		Challenger stall = Enemy<Challenger> ("Stall", 2, 1);
 		stall.AutoPlayDx = 1;
-		stall.xAdjust = new float[] { 0.5f, 1.5f };
+		stall.xAdjust = new float[] { 0.5f, 0 };
 		stall.yAdjust = new float[] { 1.6f, 2.2f };
 		Surprise gift = Item<Surprise> ("Gift", ActorType.Surprise, 0);
 		gift.GiftObject = new Sprite[] { Art ("taco"), Art ("enchilada"), Art ("shield") };
@@ -654,7 +656,7 @@ public static class Scenes {
 	static T Trajinera<T> (string name, GameObject[] riders, GameObject[] obstacles) where T : TrajineraTandem2, new() {
 		T t = Enemy<T> (name, 9, 0.4f);
 		t.GetComponent<BoxCollider2D> ().isTrigger = false;
-		t.AutoPlayDx = 0.8f;
+		t.AutoPlayDx = 2.4f;
 		t.MinDistanceJmp = t.MinDistanceKck = t.MinDistanceMov = 1.5f;
 		t.MinDistanceBrf = 0;
 		t.EnemyList = riders;

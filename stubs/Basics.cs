@@ -80,12 +80,7 @@ namespace UnityEngine {
 	}
 
 	public struct Bounds {
-		public Vector3 center;
 		public Vector3 extents;
-		public Bounds (Vector3 center, Vector3 size) {
-			this.center = center;
-			extents = size * 0.5f;
-		}
 	}
 
 	public static class Mathf {
@@ -102,10 +97,6 @@ namespace UnityEngine {
 		// max excluded; min when max <= min
 		public static int Range (int min, int max) {
 			return max <= min ? min : generator.Next (min, max);
-		}
-		// both ends included
-		public static float Range (float min, float max) {
-			return min + (float)generator.NextDouble () * (max - min);
 		}
 		public static float value { get { return (float)generator.NextDouble (); } }
 	}

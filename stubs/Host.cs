@@ -234,7 +234,7 @@ namespace UnityEngine {
 					}
 			return known [name] = m;
 		}
-		internal static void Fail (string message) {
+		public static void Fail (string message) {
 			Errors.Add (message);
 			Console.Error.WriteLine ("error: " + message);
 		}
@@ -285,7 +285,6 @@ namespace UnityEngine {
 	public static class Time {
 		public static float timeScale = 1;
 		public static float deltaTime { get { return Host.FrameTime * timeScale; } }
-		public static float time { get { return (float)Host.time; } }
 	}
 
 	public enum KeyCode {

@@ -65,7 +65,7 @@ namespace UnityEngine {
 		public int sortingOrder;
 		public bool enabled = true;
 		// a blank sprite one unit wide and high, scaled with the object
-		public Bounds bounds { get { return new Bounds (transform.position, transform.lossyScale); } }
+		public Bounds bounds { get { return new Bounds { extents = transform.lossyScale * 0.5f }; } }
 	}
 
 	public class SpriteRenderer : Renderer {
@@ -76,12 +76,14 @@ namespace UnityEngine {
 	// each enter a state (s, t or "p=v"); enabling the object enters the entry state. The scene
 	// may give a state events (a method name and a delay): entering a state drops the events still
 	// pending, and each is sent to the object after its delay of animator time (frame time x
-	// speed, while the Animator is enabled and its object active).
+	// speed, while the Animator is enabled and its object active); and a child that the state's
+	// clip shows (sets active) when the state is entered.
 	public class Animator : Behaviour {
 		public float speed = 1;
 		public string entry;
 		public string state { get; private set; }
 		readonly Dictionary<string, List<KeyValuePair<float, string>>> events = new Dictionary<string, List<KeyValuePair<float, string>>> ();
+		readonly Dictionary<string, GameObject> shows = new Dictionary<string, GameObject> ();
 		List<KeyValuePair<float, string>> pending;
 		float clock;
 
@@ -91,6 +93,9 @@ namespace UnityEngine {
 				events [state] = l = new List<KeyValuePair<float, string>> ();
 			l.Add (new KeyValuePair<float, string> (delay, method));
 			l.Sort ((a, b) => a.Key.CompareTo (b.Key));
+		}
+		public void AddShow (string state, GameObject child) {
+			shows [state] = child;
 		}
 		public void Play (string stateName) {
 			Enter (stateName);
@@ -109,6 +114,9 @@ namespace UnityEngine {
 			state = s;
 			clock = 0;
 			pending = events.TryGetValue (s, out l) ? new List<KeyValuePair<float, string>> (l) : null;
+			GameObject shown;
+			if (shows.TryGetValue (s, out shown))
+				shown.SetActive (true);
 		}
 		internal void Tick (float frameTime) {
 			if (pending == null || !enabled)

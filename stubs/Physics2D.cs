@@ -48,7 +48,6 @@ namespace UnityEngine {
 	}
 
 	public class Collision2D {
-		public Collider2D collider;
 	}
 
 	public static class Physics2D {
@@ -146,7 +145,7 @@ namespace UnityEngine {
 					if (trigger)
 						Host.Send (c.gameObject, message, other);
 					else
-						Host.Send (c.gameObject, message, new Collision2D { collider = other });
+						Host.Send (c.gameObject, message, new Collision2D ());
 				}
 			}
 		}

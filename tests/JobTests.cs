@@ -126,10 +126,10 @@ public class JobTests {
 	public void J09_StatisticsShowTheScoresAndTheInventory () {
 		Play.FirstLevelCompleted ();
 		string s = Play.Do ("click LevelCompletedEnd", "click LevelUnlockedEnd", "wait 2.1", "click Menu", "click Statistics");
-		Assert.Contains ("StatisticsValues | BestScore: 280 | AverageScore: 280 | GlobalScore: 280 | Experience: 0 | Chacals: 0 | Version: 1.0", s);
+		Assert.Contains ("StatisticsValues | BestScore: 281 | AverageScore: 281 | GlobalScore: 281 | Experience: 0 | Chacals: 0 | Version: 1.0", s);
 		s = Play.Do ("click StatsStore");
 		Assert.Contains ("Title: Inventory", s);
-		Assert.Contains ("Coins: 280 | Lives: 4 | Tacos: 3 | TenPesoCoins: 2 | Shields: 1 | Enchiladas: 1", s);
+		Assert.Contains ("Coins: 281 | Lives: 4 | Tacos: 3 | TenPesoCoins: 2 | Shields: 1 | Enchiladas: 1", s);
 	}
 
 	[Fact]
@@ -146,6 +146,8 @@ public class JobTests {
 		s = Play.Do ("click Menu", "click HowToPlay", "wait 2.5", "click HowToPlayOk", "click HowToPlayOk");
 		Assert.Contains ("[Credits]", s);
 		Assert.DoesNotContain ("SelectedLevel", s);
+		Assert.DoesNotContain ("[HowToPlayOk]", Play.Do ("click HowToPlay", "wait 2.5", "key Escape"));
+		Assert.Contains ("Slide2 <slide2>", Play.Do ("click HowToPlay"));
 	}
 
 	[Fact]

@@ -2,6 +2,7 @@
 // tests' own and a seeded random, and a player who jumps and kicks the way the game's autoplay does.
 using System;
 using System.IO;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -10,6 +11,12 @@ using Xunit;
 public static class Play {
 	public static readonly string Prefs = Path.Combine (Path.GetTempPath (), "runner-tests-prefs.txt");
 	public static Game Game { get { return Scenes.Game; } }
+
+	// the tests expect the English texts, whatever the machine's language
+	[ModuleInitializer]
+	internal static void English () {
+		Environment.SetEnvironmentVariable ("LANG", "en_US.UTF-8");
+	}
 
 	// a start of the game, past the Boot scene's button
 	public static string Start (bool fresh = true) {

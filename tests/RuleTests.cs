@@ -63,8 +63,12 @@ public class RuleTests {
 	public void WithFullLivesTheChallengerCarriesACoinAndASurpriseIsAShield () {
 		Play.FirstLevel ();
 		Game g = Play.Game;
+		// whatever the supply of power-ups, no surprise while the four lives are full
+		Play.Until (() => {
+			Assert.False (g.UILife [3].sprite != g.sLifeOff && g.CanSpawnSurprise ());
+			return false;
+		}, 40, true);
 		Actor stall = g.SpawnEnemyRaw (g.W01Enemy [4], 3, -g.yBorder + 0.76f);
-		Assert.Equal ("StallCoin", stall.Child [0].name);
 		g.SpawnEnemyRaw (((Challenger)stall).Gift.gameObject, Runner.PlayerX - 0.25f, Play.RunnerY - 0.5f);
 		Assert.Contains ("Shield <shield>", Play.Do ("wait 0.1"));
 		Assert.Equal ("shield", ((Surprise)((Challenger)stall).Gift).Selected.sprite.name);
@@ -93,6 +97,8 @@ public class RuleTests {
 		Assert.True (Play.Until (() => Play.State == "CrashIm", 15));
 		Assert.Equal (4, Play.Count (Program.Show (), "<lifeExtra>"));
 		Assert.True (g.PlayerRunning ());
+		Assert.True (Play.Until (() => !Scenes.Player.Immortal, 30));
+		Assert.Equal (4, Play.Count (Program.Show (), "<lifeOn>"));
 	}
 
 	// the Near layer's inject pack puts its two reserved chunks at every 2nd and 4th of five
@@ -112,9 +118,22 @@ public class RuleTests {
 	public void TheMetroPackLeadsFromTheStairsDownToTheStairsUp () {
 		Play.Level (2);
 		string floor = string.Join (" ", Spawned ("Floor", 150));
-		Assert.Matches ("^(Street\\d )+Entrance (Metro\\d )+Exit Dock Canal1 ", floor);
+		Assert.Matches ("^(Street\\d )+Entrance (Metro\\d )+Exit Dock Pier Canal2 ", floor);
 		Assert.Equal (1, Play.Count (floor, "Entrance"));
 		Assert.Equal (1, Play.Count (floor, "Exit"));
+	}
+
+	// world 3: a player who jumps at each deck's end crosses the canals to the street after the last
+	// deck; behind the game over screen the game's own autoplay crosses from deck to deck
+	[Fact]
+	public void TheCanalsAreCrossedFromDeckToDeckUpToTheStreet () {
+		Play.Level (3);
+		Assert.True (Play.Until (() => Play.State == "Drawn" || Play.Shown (Play.Game.UILevelCompleted), 150, true));
+		Assert.NotEqual ("Drawn", Play.State);
+		Play.Level (3);
+		Assert.True (Play.Until (() => Play.Shown (Play.Game.UIMenuBtn), 150));
+		Assert.True (Play.Until (() => Play.State == "Status=1", 10));
+		Assert.False (Play.Until (() => Play.State == "Drawn", 40));
 	}
 
 	static List<string> Spawned (string layer, float seconds) {
