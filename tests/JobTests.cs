@@ -278,6 +278,14 @@ public class JobTests {
 		Actor truck = Play.Game.W04Enemy [0].GetComponent<Actor> ();
 		Assert.True (Play.Until (() => truck.Anim.state == "Explode", 60, true));
 		Assert.True (int.Parse (meters.text.TrimEnd ('m')) < int.Parse (start.TrimEnd ('m')));
+		// the level started anew: the truck's restart rests its shooter and thrower, and the thrower throws again
+		Animator shooter = ((ChacalTruck)truck).Guarro1Tr.GetComponent<Animator> ();
+		Animator thrower = ((ChacalTruck)truck).Guarro2Tr.GetComponent<Animator> ();
+		Play.Do ("key Escape");
+		Play.Game.SelectLevel (3);
+		Assert.True (Play.Until (() => !shooter.enabled && !thrower.enabled, 6));
+		GameObject[] dynamite = ((ChacalTruck)truck).Guarro2Tr.GetComponent<Guarro2> ().Pool.Dynamite;
+		Assert.True (Play.Until (() => Array.Exists (dynamite, d => d.tag != "Respawn"), 30));
 	}
 
 	[Fact]

@@ -99,9 +99,16 @@ public class RuleTests {
 		Assert.True (g.PlayerRunning ());
 		Assert.True (Play.Until (() => !Scenes.Player.Immortal, 30));
 		Assert.Equal (4, Play.Count (Program.Show (), "<lifeOn>"));
+		// a shield caught while an enchilada's five seconds run lasts its own time
+		g.SpawnEnemyRaw (g.PfImmortality, Runner.PlayerX - 0.25f, Play.RunnerY - 0.5f);
+		Play.Do ("wait 1");
+		g.SpawnEnemyRaw (g.PfShield, Runner.PlayerX - 0.25f, Play.RunnerY - 0.5f);
+		Play.Do ("wait 5");
+		Assert.True (Scenes.Player.Immortal);
 	}
 
-	// the Near layer's inject pack puts its two reserved chunks at every 2nd and 4th of five
+	// the Near layer's inject packs put their two reserved chunks at every 2nd and 4th of five, and
+	// in the truck chase (the layer's third pack) of six
 	[Fact]
 	public void TheScenerysChunksRecycleWithTheInjectedOnesInPlace () {
 		Play.FirstLevel ();
@@ -110,6 +117,16 @@ public class RuleTests {
 		for (int i = 0; i < spawned.Count; i++) {
 			Assert.Equal (i % 5 == 2, spawned [i] == "Fountain");
 			Assert.Equal (i % 5 == 4, spawned [i] == "Kiosk");
+		}
+		Play.Level (4);
+		spawned = Spawned ("Near", 40);
+		int w = spawned.FindIndex (n => n.StartsWith ("Warehouse"));
+		Assert.True (w >= 0 && spawned.Count > w + 10);
+		for (int i = w; i < spawned.Count; i++) {
+			if ((i - w) % 6 == 2)
+				Assert.Equal ("Warehouse4", spawned [i]);
+			if ((i - w) % 6 == 4)
+				Assert.Equal ("Warehouse5", spawned [i]);
 		}
 	}
 
@@ -141,13 +158,16 @@ public class RuleTests {
 		foreach (Transform t in Scenes.Scenery.Find (layer))
 			names.Add (t.name);
 		Transform last = null;
+		float x = 0;
 		Play.Until (() => {
 			Transform now = null;
 			foreach (Transform t in Scenes.Scenery.Find (layer))
 				now = t;
-			if (last != null && now != last)
+			// a new chunk, or the last one placed again at the end
+			if (last != null && (now != last || now.position.x > x))
 				names.Add (now.name);
 			last = now;
+			x = now.position.x;
 			return false;
 		}, seconds, true);
 		return names;

@@ -2066,7 +2066,7 @@ private bool UnlinkCoinChild(Actor p, Actor a) {
                 for (j = 0; j < i; ++j) {
                     n[j] = c[j];
                 }
-                for (j = i; j <= len; ++j) {
+                for (j = i; j < len; ++j) {
                     n[j] = c[j + 1];
                 }
                 p.Child = n;

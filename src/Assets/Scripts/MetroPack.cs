@@ -350,7 +350,7 @@ public class MetroPack : BackgroundPack
       rndr.sortingOrder = 1;
 
       if (lw == wl)
-        lw = 1;
+        lw = 0;
       else
         lw++;
 
@@ -438,10 +438,10 @@ public class MetroPack : BackgroundPack
       tCam.position = new Vector3(0f, 0f, -10f);
       Player.Enable();
       Player.EnablePhysics(true);
-    }
 
-    // Empezar el mundo 3
-    gme.SyncScene(GameSignal.BeginWorld03);
+      // Empezar el mundo 3
+      gme.SyncScene(GameSignal.BeginWorld03);
+    }
   }
 
   // Reverse
@@ -488,10 +488,10 @@ public class MetroPack : BackgroundPack
       tCam.position = new Vector3 (0f, -hgt, -10f);
       Player.Enable();
       Player.EnablePhysics(true);
-    }
 
-    // Empezar el mundo 2
-    gme.SyncScene (GameSignal.BeginWorld02);
+      // Empezar el mundo 2
+      gme.SyncScene (GameSignal.BeginWorld02);
+    }
   }
 
 }

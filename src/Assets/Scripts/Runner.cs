@@ -213,6 +213,7 @@ public class Runner : MonoBehaviour {
 	public void MakeImmortal (int s) {
 		Immortal = true;
 		Head.sprite = sAttack;
+		StopAllCoroutines ();
 		StartCoroutine (ImmortalityEnd (s));
 	}
 	IEnumerator ImmortalityEnd (int s) {
@@ -262,6 +263,8 @@ public class Runner : MonoBehaviour {
 	}
 	public void GetChacal () {
 		Enabled = false;
+		Jumping = false;
+		Kicking = false;
 		Queue.Enqueue (State.Chacal);
 	}
 	public void GotChacal () {

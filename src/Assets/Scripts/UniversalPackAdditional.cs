@@ -42,7 +42,7 @@ public abstract class UniversalPackInject : BackgroundPack
   public int Next()
   {
     int injectPos = Interval;
-    int r = Owner.Index;
+    int r = Owner.Index - First;
 
     for (int i=0; i < Steps; i++)
     {

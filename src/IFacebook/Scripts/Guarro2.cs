@@ -21,6 +21,7 @@ public class Guarro2 : MonoBehaviour
 		Owner=own;
 		Id=Game.GameId;
 		Queue=new AnimatorQueue<State>();
+		Anim.enabled=true;
 		Anim.speed=1;
 		
 		Pool.Reset();

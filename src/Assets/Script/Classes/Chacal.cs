@@ -17,11 +17,11 @@ public class Chacal : Actor {
 
 	public override void Prepare(Transform tr, float x, float y, float z) {
 		Id	   = Actor.Game.GameId;
-		Speed  = -1;
 		Damaged = 0;
 		Kick	= false;
 
 		base.Prepare(tr, x, y, z);
+		Speed  = -1;
 	}
 
 	public void SetPersonality(int p, bool b) {

@@ -82,6 +82,7 @@ public class ChacalTruck : Actor {
 		Shooter.Restart();
 		Thrower.Restart();
 		base.Restart();			// at the end since remakes sound
+		StartCoroutine(RestartEnd());
 	}
 
 	protected override void Awake() {

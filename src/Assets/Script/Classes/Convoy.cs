@@ -22,7 +22,7 @@ public class Convoy : Actor {
 		} else {
 			Actor act2 = obj2.GetComponent<Actor>();
 			act1.Prepare(Trans, orig.x + Right - act1.Right - UnityEngine.Random.Range(9, 15), orig.y + Top, 0);
-			act2.Prepare(Trans, orig.x + Right - act1.Right - UnityEngine.Random.Range(1, 6), orig.y + Top, 0);
+			act2.Prepare(Trans, orig.x + Right - act2.Right - UnityEngine.Random.Range(1, 6), orig.y + Top, 0);
 			Child = new Actor[2];
 			Child[0] = act1;
 			Child[1] = act2;
