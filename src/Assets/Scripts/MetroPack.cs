@@ -60,7 +60,7 @@ public class MetroPack : BackgroundPack
     StepCount = (int)(StairHeight / 0.18f);
 
     // Altura de cada escalon
-    StepHeight = StairHeight / (float)StepCount;
+    StepHeight = StairHeight / StepCount;
 
     // Se calcula la anchura de la escalera. En este caso, la normativa asigna 80
     //    la anchura del hueco equivalente a la de la salida esta aumentada
@@ -82,7 +82,7 @@ public class MetroPack : BackgroundPack
     //               acotada por la de acceso
     StairBlocks = (int)SlfB;
 
-    if (SlfB > (float)StairBlocks)
+    if (SlfB > StairBlocks)
       StairBlocks++;
 
     // La anchura total de la escalera es
@@ -103,7 +103,7 @@ public class MetroPack : BackgroundPack
     Transform Tfm;
     Renderer Rdr;
 
-    FloorControl mwc = base.GetComponent<FloorControl>();
+    FloorControl mwc = GetComponent<FloorControl>();
     int lwf = PrefabList.Length - 1,
         lw = 0,   // Contador que recorre la lista de paredes
         ltp = 0,  // Contador que recorre la lista de tejados
@@ -116,9 +116,9 @@ public class MetroPack : BackgroundPack
           hgt = (exy * 2f) - mwc.SpaceTop - mwc.SpaceBottom,
           scl = hgt / 6f,
           yh2 = hgt / 2f,
-          pwall = -oy - (mwc.SpaceTop / 2f),
-          ptop  = -oy - mwc.SpaceTop - yh2,
-          pfnt  = ptop  - yh2 - mwc.SpaceBottom + (fCtl.MetroFrontHeight / 2f);
+          ptop  = -oy - (mwc.SpaceTop / 2f),
+          pwall = -oy - mwc.SpaceTop - yh2,
+          pfnt  = pwall - yh2 - mwc.SpaceBottom + (fCtl.MetroFrontHeight / 2f);
 
     for (int lf = 1; lf < lwf; lf++)
     {
@@ -133,8 +133,8 @@ public class MetroPack : BackgroundPack
       BackgroundPrefab bpfb = Pfb.AddComponent<BackgroundPrefab>();
       bpfb.Width = 5f;
 
-      BuildChild(pWall[lw], 0f, ptop, scl, Tfm);
-      BuildChild(pTop[ltp], 0f, pwall, 1f, Tfm);
+      BuildChild(pWall[lw], 0f, pwall, scl, Tfm);
+      BuildChild(pTop[ltp], 0f, ptop, 1f, Tfm);
       Inst = BuildChild(pFront[lfr], 0f, pfnt, 1f, Tfm);
       Rdr = Inst.GetComponent<Renderer>();
       Rdr.sortingOrder = 1;
@@ -159,11 +159,11 @@ public class MetroPack : BackgroundPack
 
     // Escaleras de acceso a las vias del metro
     PrefabList[0] = BuildStairs (true, "Entrance", mwc, hgt, yh2, scl, oy,
-                                 pwall, ptop, pfnt,
+                                 ptop, pwall, pfnt,
                                  lwl, ltl, lfl);
 
     PrefabList[lwf] = BuildStairs (false, "Exit",  mwc, hgt, yh2, scl, oy,
-                                 pwall, ptop, pfnt,
+                                 ptop, pwall, pfnt,
                                  lwl, ltl, lfl);
 
   }
@@ -399,10 +399,10 @@ public class MetroPack : BackgroundPack
 
     // La cámara empieza en 0 y dn la mitad del trigger sale a:
     float top = gme.yBorder;
-    float hgt = (float)(top * 2f);
-    float ly = -top + 1.26f;
+    float hgt = top * 2f;
+    float ly = -top + Runner.PlayerY;
     float py = ly - (ctl.PositionY * 2f) - hgt + 0.1f;      // Se ajusta la posición al final de la escalera,
-    float cy = -hgt / (float)StepCount;
+    float cy = -hgt / StepCount;
     float ry = py;
     float sc;
 
@@ -425,7 +425,7 @@ public class MetroPack : BackgroundPack
       if (dx < 0f) // Se disparó la secuencia
       {
         sc = dx / 0.3f;
-        ry = py - (float)(sc * StepHeight);
+        ry = py - sc * StepHeight;
         tCam.position = new Vector3(0f, -hgt + (sc * cy), -10f);
         Player.PlaceAt(ry);
       }
@@ -457,8 +457,8 @@ public class MetroPack : BackgroundPack
 
     // La cámara empieza en 0 y dn la mitad del trigger
     float top = gme.yBorder;
-    float hgt = (float)(top * 2f);
-    float py = -top + 1.26f;
+    float hgt = top * 2f;
+    float py = -top + Runner.PlayerY;
     float ly = py-(ctl.PositionY*2f) - hgt + 0.4f;
     float cy = hgt / StepCount;
     float ry = py;
@@ -475,7 +475,7 @@ public class MetroPack : BackgroundPack
       if (dx < 0f) // Se disparó la secuencia
       {
         sc = dx / 0.3f;
-        ry = py + (float)(sc * StepHeight);
+        ry = py + sc * StepHeight;
         tCam.position = new Vector3 (0f, sc * cy, -10f);
         Player.PlaceAt(ry);
       }
