@@ -96,20 +96,20 @@ public class Background : MonoBehaviour
 				Clips--;
 			}
 
-			float _chunkWidth;
-			float _halfWidth;
+			float chunkWidth;
+			float halfWidth;
 			for(i=0;i<l;i++){
 				
-				_chunkWidth=ChunkWidth[i+1];
-				_halfWidth=_chunkWidth/2;
-				px+=_halfWidth;
+				chunkWidth=ChunkWidth[i+1];
+				halfWidth=chunkWidth/2;
+				px+=halfWidth;
 				Chunk[i]=Chunk[i+1];
 				tChunk[i]=tChunk[i+1];
 				tChunk[i].localPosition=new Vector3(px,0,0);
-				ChunkWidth[i]=_chunkWidth;
+				ChunkWidth[i]=chunkWidth;
 				ChunkSound[i]=ChunkSound[i+1];
 				ChunkMaxVol[i]=ChunkMaxVol[i+1];
-				px+=_halfWidth;
+				px+=halfWidth;
 			}
 
 			float w=NextPrefab();
@@ -127,41 +127,41 @@ public class Background : MonoBehaviour
 	
 		if(Clips>0){
 			
-			AudioSource _sound;
-			float _audioVol;
+			AudioSource sound;
+			float audioVol;
 			for(int i=0;i<ChunkCount;i++){
-				_sound=ChunkSound[i];
-				_audioVol=ChunkMaxVol[i];
-				if(_sound!=null){
+				sound=ChunkSound[i];
+				audioVol=ChunkMaxVol[i];
+				if(sound!=null){
 
-					if(!_sound.isPlaying){
-						_sound.Play();
+					if(!sound.isPlaying){
+						sound.Play();
 					}
 
 					float px=tChunk[i].position.x;
-					float _halfWidth=ChunkWidth[i]/2;
-					px-=_halfWidth;
+					float halfWidth=ChunkWidth[i]/2;
+					px-=halfWidth;
 					float vol;
 					if(px>0){
 						if(px>5){
 							vol=0;
 						}else{
-							vol=_audioVol*(5-px)/5;
+							vol=audioVol*(5-px)/5;
 						}
 					}else{
-						px+=_halfWidth*2;
+						px+=halfWidth*2;
 						if(px<0){
 							if(px<-5){
 								vol=0;
 							}else{
-								vol=_audioVol*(5+px)/5;
+								vol=audioVol*(5+px)/5;
 							}
 						}else{
-							vol=_audioVol;
+							vol=audioVol;
 						}
 					}
 					
-					_sound.volume=vol;
+					sound.volume=vol;
 				}				
 			}
 		}
@@ -186,13 +186,13 @@ public class Background : MonoBehaviour
 		Index=FirstPrefab;
 		float px=-5;
 		float w;
-		float _halfWidth;
+		float halfWidth;
 		for(int i=0;i<ChunkCount;i++){
 			w=NextPrefab();
-			_halfWidth=w/2;
-			px+=_halfWidth;
+			halfWidth=w/2;
+			px+=halfWidth;
 			SpawnPrefab(i,px,w);
-			px+=_halfWidth;
+			px+=halfWidth;
 		}
 		
 		Root.SetActive(Enabled);
@@ -393,14 +393,14 @@ public class Background : MonoBehaviour
 		tChunk[ix].parent=tRoot;
 		tChunk[ix].localPosition=new Vector3(x,0,0);
 		ChunkWidth[ix]=w;
-		AudioSource _sound=PrefabAudio[Current];
-		ChunkSound[ix]=_sound;
-		if(_sound==null){
+		AudioSource sound=PrefabAudio[Current];
+		ChunkSound[ix]=sound;
+		if(sound==null){
 			ChunkMaxVol[ix]=0;
 		}else{
-			ChunkMaxVol[ix]=_sound.volume;
-			_sound.mute=Game.Mute;
-			_sound.volume=0;
+			ChunkMaxVol[ix]=sound.volume;
+			sound.mute=Game.Mute;
+			sound.volume=0;
 			Clips++;
 		}
 

@@ -80,11 +80,9 @@ public class DynamitePool : MonoBehaviour
 		Anim=new Animator[CartdrigeCount];
 		Weapon=new SpriteRenderer[CartdrigeCount];
 
-		GameObject _gameObject;
 		for(int i=0;i<CartdrigeCount;i++){
-			_gameObject=Dynamite[i];
-			Anim[i]=_gameObject.GetComponent<Animator>();
-			Weapon[i]=_gameObject.GetComponentInChildren<SpriteRenderer>();
+			Anim[i]=Dynamite[i].GetComponent<Animator>();
+			Weapon[i]=Dynamite[i].GetComponentInChildren<SpriteRenderer>();
 		}
 	}
 }
