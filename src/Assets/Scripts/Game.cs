@@ -579,8 +579,8 @@ public void RestartGame() {
     this.SuccessCurrent = 0;
     this.UIScore.text = "0";
     //
-    Cam.transform.position = new UnityEngine.Vector3(0f, 0f, -10f);
-        //
+    Cam.transform.position = new Vector3(0f, 0f, -10f);
+    //
     this.WorldReenter = true;
     this.World.Invoke();
 
@@ -1395,7 +1395,7 @@ public void Reward(Actor a) {
         this.Shielded = true;
         this.UIShield.SetActive(true);
         this.Immortal(true);
-        this.Player.MakeImmortal(ImmortalitySpan + ImmortalitySpan + ImmortalitySpan + ImmortalitySpan + ImmortalitySpan);
+        this.Player.MakeImmortal(ImmortalitySpan * 5);
         this.StartCoroutine( this.CatchPower(a) );
         break;
     default:
@@ -1510,7 +1510,7 @@ public void RecoverFromCrash() {
 
 public IEnumerator FindClosestEnemy(int id) {
     Actor closest = null;
-    float pl = -3.41f; // Runner.x
+    float pl = Runner.PlayerX + Runner.PlayerRight;
     float cb = 10f;
     int i = 0;
     while (i < this.ActorCount) {
@@ -1537,7 +1537,7 @@ public IEnumerator FindClosestEnemy(int id) {
         }
         yOccurs = 0f;
     } else {
-        pl = -4.4750004f;
+        pl = Runner.PlayerX - Runner.PlayerLeft - Runner.PlayerRight;
         while (id == this.GameId && closest.LeftBorder() > pl) {
             yield return null;
         }
@@ -1545,7 +1545,7 @@ public IEnumerator FindClosestEnemy(int id) {
     }
     if (id == this.GameId) {
         this.RunnerSpeed = RunnerSpeedStoped;
-        this.Player.DrawnRecover(-this.yBorder + 1.26f + yOccurs);
+        this.Player.DrawnRecover(-this.yBorder + Runner.PlayerY + yOccurs);
     }
     yield return null;
 }
@@ -1592,7 +1592,7 @@ public void World01() {
         if (this.GameLevel == 0) {
             this.WorldStepMax = 35;
         } else {
-            this.WorldStepMax = (int)(UnityEngine.Time.timeScale * 43f);
+            this.WorldStepMax = (int)(Time.timeScale * 43f);
         }
         this.SpawnY = -this.yBorder + 0.76f;
         this.SpawnActor = new ActorSpawner(this.Actor01);
@@ -1662,7 +1662,7 @@ public void World02() {
 public void World03() {
     this.WorldStep++;
     if (this.WorldStep == 1) {
-        this.WorldStepMax = (int)(UnityEngine.Time.timeScale * 34f);
+        this.WorldStepMax = (int)(Time.timeScale * 34f);
         if (this.WorldReenter == true) {
             this.WorldReenter = false;
             this.SyncScene(GameSignal.SetWorld03);
@@ -1933,7 +1933,7 @@ private IEnumerator DayNightEffect() {
     // NEW USER ASSIGNMENT
     bool unboxed = false;
     if (this.GetFileValue("Unboxed") != "Jack") {
-        this.SetFileValue("Lives", 4.ToString());
+        this.SetFileValue("Lives", PlayerMaxLives.ToString());
         this.SetFileValue("Coins", "0");
     
         this.SetFileValue("StoreTacos", "3");
@@ -2057,8 +2057,8 @@ private bool UnlinkCoinChild(Actor p, Actor a) {
     
     int len = c.Length;
     for (int i = 0; i < len; ++i) {
-        Actor c_ = c[i];
-        if (c_ == a) {
+        Actor child = c[i];
+        if (child == a) {
             if (len > 1) {
                 len--;
                 Actor[] n = new Actor[len];
@@ -2076,7 +2076,7 @@ private bool UnlinkCoinChild(Actor p, Actor a) {
             a.Trans.parent = a.OrgParent;
             return true;
         }
-        if (c_.Child != null && this.UnlinkCoinChild(c_, a)) {
+        if (child.Child != null && this.UnlinkCoinChild(child, a)) {
             return true;
         }
     }
@@ -2089,7 +2089,7 @@ private void UnlinkCoin(Actor a) {
     for (int index = 0; index < this.ActorCount; ++index) {
         c = this.ActorList[index];
         if (c == a) {
-                this.ActorCount--;
+            this.ActorCount--;
             for (int j = index; j < this.ActorCount; ++j) {
                 this.ActorList[j] = this.ActorList[j + 1];
             }
@@ -2217,13 +2217,13 @@ private string Encrypt(string txt) {
 }
 
 private string Decrypt(string etx) {
-    byte[] ceEcrypted = Convert.FromBase64String(etx);
+    byte[] encrypted = Convert.FromBase64String(etx);
     using (RijndaelManaged sa = new RijndaelManaged()) {
         sa.Mode = CipherMode.CBC;
         using (ICryptoTransform decryptor = sa.CreateDecryptor(this.KB, this.IV)) {
-            using (MemoryStream ms = new MemoryStream(ceEcrypted)) {
+            using (MemoryStream ms = new MemoryStream(encrypted)) {
                 using (CryptoStream cs = new CryptoStream(ms, decryptor, CryptoStreamMode.Read)) {
-                    byte[] txt = new byte[ceEcrypted.Length];
+                    byte[] txt = new byte[encrypted.Length];
                     int len = cs.Read(txt, 0, txt.Length);
                     return Encoding.UTF8.GetString(txt, 0, len);
                 }
@@ -2351,7 +2351,7 @@ private void AutoInput() {
     Actor sp = null;
     for (int i = 0; i < this.ActorCount; i++) {
         a = this.ActorList[i];
-        x = a.LeftBorder() - -3.75f;  // RUNNER.X
+        x = a.LeftBorder() - Runner.PlayerX;
         if (a.Type == ActorType.Enemy) {
             if (a.Score) {
                 if (x > 0f && x < dx) {
@@ -2360,7 +2360,7 @@ private void AutoInput() {
                     sp = a;
                 } else if (a.Child != null) {
                     foreach (Actor c in a.Child) {
-                        x = c.LeftBorder() - -3.75f;
+                        x = c.LeftBorder() - Runner.PlayerX;
                         if (x > 0f && x < dx && c.Score) {
                             dx = x;
                             rdx = 4f + a.Speed * 6f;
@@ -2682,9 +2682,7 @@ private void StopSound() {
 }
 
 private void MenuSound(AudioClip clip) {
-    if (this.PauseMute) {
-        ;
-    } else {
+    if (!this.PauseMute) {
         this.UISound.clip = clip;
         this.UISound.Play();
     }
