@@ -14,9 +14,9 @@ public static class Language {
 		LocalText = txt.text.Split (separators,StringSplitOptions.RemoveEmptyEntries);
 	}
 	public static string Text (int id) {
-		string odr = LocalText [id - 1];
-		if (odr == "-")
+		string line = LocalText [id - 1];
+		if (line == "-")
 			return string.Empty;
-		return odr.Replace ("\\n", "\n");
+		return line.Replace ("\\n", "\n");
 	}
 }

@@ -57,12 +57,12 @@ public class Runner : MonoBehaviour {
 			Jumping = false;
 			Kicking = false;
 			Drawning = false;
-			this.Game = game;
-			this.Queue = new AnimatorQueue<State> ();
+			Game = game;
+			Queue = new AnimatorQueue<State> ();
 		}
 		Trans.position = new Vector3 (PlayerX,
-			- this.Game.yBorder + PlayerY, 0.0f);
-		Sound.mute = this.Game.Mute;
+			- Game.yBorder + PlayerY, 0.0f);
+		Sound.mute = Game.Mute;
 		Queue.Enqueue (State.Start);
 	}
 	public void Mute (bool mu) {
@@ -95,12 +95,12 @@ public class Runner : MonoBehaviour {
 	public bool Kick () {
 		if (Enabled && Active && !Jumping && !Kicking && TouchingGround ()) {
 			Body.velocity = new Vector2 (0, 4f);
-				Queue.Enqueue (State.Kick);
-		Kicking = true;
-		Sound.clip = sJump;
-		Sound.Play ();
-		return true;
-	}
+			Queue.Enqueue (State.Kick);
+			Kicking = true;
+			Sound.clip = sJump;
+			Sound.Play ();
+			return true;
+		}
 		return false;
 	}
 	public bool Crash (Actor a, Collider2D co, Vector3 cp) {
@@ -244,7 +244,7 @@ public class Runner : MonoBehaviour {
 	}
 	public void Restart () {
 		Trans.position = new Vector3 (PlayerX,
-			- this.Game.yBorder + PlayerY, 0.0f);
+			- Game.yBorder + PlayerY, 0.0f);
 		Head.sprite = sNormal;
 		Immortal = false;
 		Enabled = true;

@@ -16,13 +16,13 @@ public class Convoy : Actor {
 		Vector3 orig = Trans.position;
 
 		if (obj2 == null || obj2 == obj1) {
-			act1.Prepare(Trans, orig.x + Right - act1.Right - UnityEngine.Random.Range(1, 15), orig.y + Top, 0);
+			act1.Prepare(Trans, orig.x + Right - act1.Right - Random.Range(1, 15), orig.y + Top, 0);
 			Child = new Actor[1];
 			Child[0] = act1;
 		} else {
 			Actor act2 = obj2.GetComponent<Actor>();
-			act1.Prepare(Trans, orig.x + Right - act1.Right - UnityEngine.Random.Range(9, 15), orig.y + Top, 0);
-			act2.Prepare(Trans, orig.x + Right - act2.Right - UnityEngine.Random.Range(1, 6), orig.y + Top, 0);
+			act1.Prepare(Trans, orig.x + Right - act1.Right - Random.Range(9, 15), orig.y + Top, 0);
+			act2.Prepare(Trans, orig.x + Right - act2.Right - Random.Range(1, 6), orig.y + Top, 0);
 			Child = new Actor[2];
 			Child[0] = act1;
 			Child[1] = act2;
