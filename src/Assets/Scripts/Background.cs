@@ -343,7 +343,7 @@ public class Background : MonoBehaviour
 	public virtual void Syncronize(GameSignal s){}
 
 
-	internal int NextScuential()
+	internal int NextSequential()
 	{		
 		if(Prefab[Index].activeSelf){
 			return -1;
@@ -513,7 +513,7 @@ public class FloorPack : BackgroundPack
 {
 	public override void Activate()
 	{
-		Owner.SetParams(Owner.NextScuential,First,Last);
+		Owner.SetParams(Owner.NextSequential,First,Last);
 	}
 }
 

@@ -104,6 +104,6 @@ public class UniversalPackSecuential : BackgroundPack // Secuential
 {
   public override void Activate()
   {
-    Owner.SetParams(Owner.NextScuential, First, Last);
+    Owner.SetParams(Owner.NextSequential, First, Last);
   }
 }
